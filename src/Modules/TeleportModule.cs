@@ -9,7 +9,6 @@
 using Mirror;
 using System.Collections.Generic;
 using SRHM.Common;
-using SRHM.Models;
 using UnityEngine;
 using static SRHM.Plugin;
 
