@@ -158,13 +158,10 @@ namespace SRHM.Modules
                 }
             }
 
+            // A new rate typed while forced is put in force by Update.
             if (newForceFps != _forceFps)
             {
                 SetForcedFps(newForceFps);
-            }
-            else if (_forceFps)
-            {
-                Application.targetFrameRate = _forcedFps;
             }
         }
 

@@ -14,7 +14,7 @@ public class ClientValue<T>
     public T Value;
 }
 
-public enum SwimFlags { NOT_SWIMMING, SURFACE, UNDERWATER }
+public enum SwimFlags { NOT_SWIMMING }
 
 public class PlayerData
 {
@@ -74,9 +74,13 @@ public class PlayerController : NetworkBehaviour, IDamagable
 public class Monster : NetworkBehaviour, IDamagable
 {
     public float Health = 100f;
-    public bool IsDead => Health <= 0f;
+    public bool IsDead;
 
-    public void TakeDamage(float damage) => Health = Mathf.Max(0f, Health - damage);
+    public void TakeDamage(float damage)
+    {
+        Health = Mathf.Max(0f, Health - damage);
+        IsDead = Health <= 0f;
+    }
 }
 
 public class InGameUI : MonoBehaviour
@@ -150,7 +154,7 @@ internal static class GameScenes
                 Map(new Vector3(25f, 0f, 5f), 0, 1, 2, 3, 4, 5, 6, 7, 8, 9, 19, 41);
                 Make("PUZZLE2/ArcadeShopAndJimmysRoom/JimmySituation/JimmySecurityRoomKeypad", new Vector3(-50f, 1f, 18f)).AddComponent<Keypad>();
                 Make("Factory/FactoryParent/networked/FirstDoorPuzzle/FactoryDoorKeypad", new Vector3(0f, 1f, -640f)).AddComponent<Keypad>();
-                foreach (var (name, position) in new[] { ("Zmotie", new Vector3(-30f, 0f, 3f)), ("Aminaking", new Vector3(-40f, 0f, 25f)), ("Zorty", new Vector3(0f, 0f, 332f)) })
+                foreach (var (name, position) in new[] { ("Zorty", new Vector3(0f, 0f, 332f)), ("Aminaking", new Vector3(-40f, 0f, 25f)), ("Zmotie", new Vector3(-30f, 0f, 3f)) })
                 {
                     GameObject monster = Make("Monsters/" + name, position);
                     monster.AddComponent<CapsuleCollider>();

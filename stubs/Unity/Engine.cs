@@ -14,9 +14,9 @@ using System.Reflection;
 
 namespace UnityEngine
 {
-    public enum FindObjectsSortMode { None, InstanceID }
+    public enum FindObjectsSortMode { None }
     public enum PrimitiveType { Sphere, Capsule, Cube }
-    public enum KeyCode { None, C, F6, RightShift }
+    public enum KeyCode { C, F6, RightShift }
 
     public class Object
     {
@@ -35,7 +35,6 @@ namespace UnityEngine
         }
 
         public static bool operator !=(Object x, Object y) => !(x == y);
-        public static implicit operator bool(Object o) => o != null;
         public override bool Equals(object other) => other is Object o ? this == o : other is null && destroyed;
         public override int GetHashCode() => base.GetHashCode();
 
@@ -152,7 +151,6 @@ namespace UnityEngine
         /// <summary>A component goes by its GameObject's name.</summary>
         public override string name { get => gameObject.name; set => gameObject.name = value; }
         public Transform transform => gameObject.transform;
-        public T GetComponent<T>() => gameObject.GetComponent<T>();
     }
 
     public class Transform : Component

@@ -15,7 +15,7 @@ using System.Linq;
 namespace UnityEngine
 {
     public enum TextAnchor { MiddleLeft, MiddleCenter }
-    public enum FontStyle { Normal, Bold }
+    public enum FontStyle { Bold }
 
     public class Texture : Object { }
 
