@@ -69,7 +69,7 @@ namespace Host
                     case "hold": Input.Hold(Key(rest)); break;
                     case "release": Input.Release(Key(rest)); break;
                     case "scroll": Input.Scroll(Number(rest)); break;
-                    case "click": GUI.Click(window, aimed[1]); break;
+                    case "click": GUI.Click(window, aimed[1].Trim()); break;
                     case "type": GUI.Type(window, int.Parse(args[0]), args.Length > 1 ? args[1] : ""); break;
                     case "slide": GUI.Slide(window, int.Parse(args[0]), Number(args[1])); break;
                     case "drag": GUI.Drag(window, Number(args[0]), Number(args[1])); break;

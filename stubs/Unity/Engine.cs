@@ -377,7 +377,7 @@ namespace UnityEngine
         }
 
         private static MonoBehaviour[] ActiveBehaviours() =>
-            Object.FindObjectsByType<MonoBehaviour>(FindObjectsSortMode.None).Where(b => b.enabled && b != null).ToArray();
+            Object.FindObjectsByType<MonoBehaviour>(FindObjectsSortMode.None).Where(b => b.enabled).ToArray();
 
         /// <summary>Calls the named message method, public or not, declared anywhere up the type's bases.</summary>
         internal static void SendMessage(Component target, string message)
@@ -391,7 +391,7 @@ namespace UnityEngine
                 }
                 Messages[(type, message)] = method;
             }
-            if (method != null && target != null) method.Invoke(target, null);
+            method?.Invoke(target, null);
         }
 
         /// <summary>Destroys every object and puts the engine's and the game's static state back.</summary>

@@ -86,10 +86,9 @@ namespace UnityEngine
 
         private class Queued
         {
-            public string Kind, Window, Text;
+            public string Kind, Window, Text, Said;
             public int Index;
             public float X, Y;
-            public override string ToString() => $"{Kind} {Window} / {(Kind == "click" ? Text : Kind == "drag" ? $"{X} {Y}" : $"{Index} {Text ?? X.ToString(CultureInfo.InvariantCulture)}")}";
         }
 
         private class OpenWindow
@@ -103,10 +102,14 @@ namespace UnityEngine
         private static OpenWindow _window;
         private static string _indent = "";
 
-        internal static void Click(string window, string text) => Queue.Add(new Queued { Kind = "click", Window = window, Text = text });
-        internal static void Type(string window, int n, string text) => Queue.Add(new Queued { Kind = "type", Window = window, Index = n, Text = text });
-        internal static void Slide(string window, int n, float value) => Queue.Add(new Queued { Kind = "slide", Window = window, Index = n, X = value });
-        internal static void Drag(string window, float dx, float dy) => Queue.Add(new Queued { Kind = "drag", Window = window, X = dx, Y = dy });
+        internal static void Click(string window, string text) =>
+            Queue.Add(new Queued { Kind = "click", Window = window, Text = text, Said = $"click {window} / {text}" });
+        internal static void Type(string window, int n, string text) =>
+            Queue.Add(new Queued { Kind = "type", Window = window, Index = n, Text = text, Said = $"type {window} / {n} {text}" });
+        internal static void Slide(string window, int n, float value) =>
+            Queue.Add(new Queued { Kind = "slide", Window = window, Index = n, X = value, Said = $"slide {window} / {n} {value}" });
+        internal static void Drag(string window, float dx, float dy) =>
+            Queue.Add(new Queued { Kind = "drag", Window = window, X = dx, Y = dy, Said = $"drag {window} / {dx} {dy}" });
 
         /// <summary>Each pass starts with a clear record and the GUI state at its defaults.</summary>
         internal static void BeginPass()
@@ -121,7 +124,7 @@ namespace UnityEngine
 
         internal static void EndPass()
         {
-            Unused.AddRange(Queue.Select(q => q.ToString()));
+            Unused.AddRange(Queue.Select(q => q.Said));
             Queue.Clear();
         }
 
