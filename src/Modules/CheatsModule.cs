@@ -235,7 +235,8 @@ namespace SRHM.Modules
                 }
                 if (GUILayout.Button("Teleport To"))
                 {
-                    TeleportToEntity(entry);
+                    TeleportModule.TeleportPlayer(entry.GameObject.transform.position);
+                    NotificationModule.Show($"Teleported to {entry.ShortName}");
                 }
                 if (GUILayout.Button("Close"))
                 {
@@ -244,19 +245,6 @@ namespace SRHM.Modules
             }
             GUILayout.EndVertical();
             GUI.DragWindow(new Rect(0, 0, 10000, 10000));
-        }
-
-        private void TeleportToEntity(KillableEntityEntry entry)
-        {
-            PlayerController player = PlayerController.PlayerClient.Value;
-            if (player == null)
-            {
-                Plugin.Log.LogWarning("Player not found, cannot teleport.");
-                return;
-            }
-            player.transform.position = entry.GameObject.transform.position;
-            Plugin.Log.LogInfo($"Player teleported to {entry.DisplayName} at {entry.GameObject.transform.position}.");
-            NotificationModule.Show($"Teleported to {entry.ShortName}");
         }
 
         private void CloseEntityActionWindow()

@@ -127,7 +127,7 @@ namespace SRHM.Modules
         /// <summary>
         /// Teleports the player to the specified world position.
         /// </summary>
-        public void TeleportPlayer(Vector3 targetPosition)
+        public static void TeleportPlayer(Vector3 targetPosition)
         {
             var player = PlayerController.PlayerClient.Value;
             if (player != null)
