@@ -54,7 +54,9 @@ namespace SRHM.Common
             }
 
             // If it fails, check if it's a decimal and round it
-            if (float.TryParse(normalizedInput, NumberStyles.Float, CultureInfo.InvariantCulture, out float floatVal))
+            // A value outside the int range, or one that is not finite, fails the range test.
+            if (float.TryParse(normalizedInput, NumberStyles.Float, CultureInfo.InvariantCulture, out float floatVal)
+                && floatVal >= int.MinValue && floatVal < int.MaxValue)
             {
                 // Example: "2,5" becomes "2.5", fails as an integer and rounds to 2, because
                 // halves round to the even number. "3.5" rounds to 4.

@@ -154,22 +154,24 @@ namespace SRHM.Modules
                             float radius = capsule.radius;
 
                             // Direction 0, 1 and 2 mean the X, Y and Z axis, and the capsule
-                            // primitive lies along local Y. Example: radius 0.5, height 2 and
-                            // direction 0 give localScale (2, 1, 1) and a 90° turn about Z. Any
-                            // other direction value leaves a scale of one and no rotation.
+                            // primitive lies along local Y, one unit across and two units tall,
+                            // so only the turn depends on the direction. Example: radius 0.5,
+                            // height 3 and direction 0 give localScale (1, 1.5, 1) and a 90° turn
+                            // about Z. Any other direction value leaves a scale of one and no
+                            // rotation.
                             if (capsule.direction == 0)
                             {
-                                localScale = new Vector3(height, radius * 2, radius * 2);
+                                localScale = new Vector3(radius * 2, height / 2, radius * 2);
                                 localRotation = Quaternion.Euler(0f, 0f, 90f);
                             }
                             else if (capsule.direction == 1)
                             {
-                                localScale = new Vector3(radius * 2, height, radius * 2);
+                                localScale = new Vector3(radius * 2, height / 2, radius * 2);
                                 localRotation = Quaternion.identity;
                             }
                             else if (capsule.direction == 2)
                             {
-                                localScale = new Vector3(radius * 2, radius * 2, height);
+                                localScale = new Vector3(radius * 2, height / 2, radius * 2);
                                 localRotation = Quaternion.Euler(90f, 0f, 0f);
                             }
                         }
@@ -292,7 +294,7 @@ namespace SRHM.Modules
 
                     if (capsule.direction == 0)
                     {
-                        localScale = new Vector3(height, radius * 2, radius * 2);
+                        localScale = new Vector3(radius * 2, height / 2, radius * 2);
                         debugInfo.debugPrimitive.transform.localRotation = Quaternion.Euler(
                             0f,
                             0f,
@@ -301,12 +303,12 @@ namespace SRHM.Modules
                     }
                     else if (capsule.direction == 1)
                     {
-                        localScale = new Vector3(radius * 2, height, radius * 2);
+                        localScale = new Vector3(radius * 2, height / 2, radius * 2);
                         debugInfo.debugPrimitive.transform.localRotation = Quaternion.identity;
                     }
                     else if (capsule.direction == 2)
                     {
-                        localScale = new Vector3(radius * 2, radius * 2, height);
+                        localScale = new Vector3(radius * 2, height / 2, radius * 2);
                         debugInfo.debugPrimitive.transform.localRotation = Quaternion.Euler(
                             90f,
                             0f,

@@ -2,8 +2,9 @@
  * Finds the lobby's rolling snowball object and lets the user resize it, move it to a fixed spot
  * and stop its motion from a draggable window. The object is found by hierarchy path on scene
  * change, and again on every Update while it is missing. Once found, Update copies its current
- * scale into the slider value and the text field each frame, so the window follows changes made
- * elsewhere. Every action checks the cached reference first and logs a warning if it is missing.
+ * scale into the slider value and the text field whenever the scale differs from the slider's, so
+ * the window follows changes made elsewhere. Every action checks the cached reference first and
+ * logs a warning if it is missing.
  */
 using Mirror;
 using SRHM.Common;
@@ -66,9 +67,13 @@ namespace SRHM.Modules
             }
 
             // Scale is assumed to be uniform: only the x component is read, matching the uniform
-            // scale that SetSnowballSize writes.
-            _snowballSize = _rollableSnowball.transform.localScale.x;
-            _snowballSizeInput = _snowballSize.ToString("F2");
+            // scale that SetSnowballSize writes. The text is rewritten only when the scale was
+            // changed elsewhere, so text being typed is kept.
+            if (_rollableSnowball.transform.localScale.x != _snowballSize)
+            {
+                _snowballSize = _rollableSnowball.transform.localScale.x;
+                _snowballSizeInput = _snowballSize.ToString("F2");
+            }
         }
 
         public void SetSnowballSize(float size)
@@ -146,9 +151,8 @@ namespace SRHM.Modules
                 SetSnowballSize(_snowballSize);
             }
 
-            // A typed value is clamped to the slider's 0.5 to 50 range. Typing 80 applies 50, and
-            // the next Update rewrites the text to 50.00 from the actual scale. Text that doesn't
-            // parse changes nothing.
+            // A typed value is clamped to the slider's 0.5 to 50 range: typing 80 applies 50 and
+            // the text stays as typed. Text that doesn't parse changes nothing.
             string inputNewSize = GUILayout.TextField(_snowballSizeInput, GUILayout.Width(70f));
             if (inputNewSize != _snowballSizeInput)
             {

@@ -48,8 +48,9 @@ namespace SRHM.Modules
             var player = PlayerController.PlayerClient.Value;
             if (player == null)
             {
-                // With no player there are no fields to restore, so only the flag is cleared.
-                if (_isZooming) _isZooming = false;
+                // With no player there is no FOV field to restore, but ResetZoom still puts back
+                // the throwing multiplier and the zoom FOV.
+                if (_isZooming) ResetZoom();
                 return;
             }
 

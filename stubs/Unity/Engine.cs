@@ -133,7 +133,7 @@ namespace UnityEngine
             return found.gameObject;
         }
 
-        /// <summary>A one-unit shape with a renderer and the matching collider.</summary>
+        /// <summary>A shape one unit across (the capsule two units tall along y) with a renderer and the matching collider.</summary>
         public static GameObject CreatePrimitive(PrimitiveType type)
         {
             var go = new GameObject(type.ToString());

@@ -117,7 +117,7 @@ namespace SRHM.Tests
             Assert.NotNull(GameObject.Find("Environment/Floor/DebugCollider_Floor"));
             Assert.Null(GameObject.Find("Environment/ClueboardTrigger/DebugCollider_ClueboardTrigger"));
             Assert.Null(GameObject.Find("Environment/BrokenFence/DebugCollider_BrokenFence"));
-            Assert.Contains("Environment/Bench/DebugCollider_Bench [active] at (-6.00, 0.00, -14.00) scale (2.00, 1.00, 1.00)", output);
+            Assert.Contains("Environment/Bench/DebugCollider_Bench [active] at (-6.00, 0.00, -14.00) scale (1.00, 1.00, 1.00)", output);
 
             Run($"click {Menu} / Show Color Settings", "frame", "slide Collision Display Settings / 1 1", "slide Collision Display Settings / 4 0.5", "frame");
             Renderer renderer = GameObject.Find("Environment/Floor/DebugCollider_Floor").GetComponent<Renderer>();
@@ -125,6 +125,23 @@ namespace SRHM.Tests
 
             Run($"click {Menu} / Show Colliders", "frame");
             Assert.Null(GameObject.Find("Environment/Floor/DebugCollider_Floor"));
+        }
+
+        [Fact]
+        public void CapsuleOverlaysMatchTheirCollidersAlongEachAxisAndFollowEdits()
+        {
+            OpenMenu();
+            Run($"click {Menu} / Show Colliders", "frame");
+            // The capsule primitive is one unit across and two tall along its local y.
+            Transform bench = GameObject.Find("Environment/Bench/DebugCollider_Bench").transform;
+            AssertAt(new Vector3(-7f, 0f, -14f), bench.TransformPoint(new Vector3(0f, 1f, 0f)));
+            AssertAt(new Vector3(-6f, 0.5f, -14f), bench.TransformPoint(new Vector3(0.5f, 0f, 0f)));
+
+            CapsuleCollider hoop = GameObject.Find("Environment/BasketballHoop").GetComponent<CapsuleCollider>();
+            hoop.height = 4f;
+            Run("frame");
+            AssertAt(new Vector3(20f, 2f, 12f), GameObject.Find("Environment/BasketballHoop/DebugCollider_BasketballHoop").transform.TransformPoint(new Vector3(0f, 1f, 0f)));
+            AssertAt(new Vector3(8f, 2f, -9f), GameObject.Find("Environment/Pipe/DebugCollider_Pipe").transform.TransformPoint(new Vector3(0f, 1f, 0f)));
         }
 
         [Fact]
@@ -199,7 +216,8 @@ namespace SRHM.Tests
             GameObject snow = GameObject.Find("ChristmasManager/activateWhenChristmas/RollableSnow");
             Run("type Snowball Options / 1 80", "frame");
             Assert.Equal(50f, snow.transform.localScale.x);
-            Assert.Contains("field 1 \"50.00\"", Run("type Snowball Options / 1 abc", "frame", "frame"));
+            Run("type Snowball Options / 1 abc", "frame");
+            Assert.Contains("field 1 \"abc\"", Run("frame"));
             Assert.Equal(50f, snow.transform.localScale.x);
         }
 
