@@ -7,7 +7,6 @@
  * hands each one to GUILayout.Window and stores the returned rect back, and every window uses its
  * own fixed ID.
  */
-using System.Linq;
 using BepInEx;
 using UnityEngine;
 using UnityEngine.SceneManagement;

@@ -2,11 +2,6 @@
  * Declares the mod's shared types: a byte-backed enum of every item, a struct holding a debug
  * primitive together with a collider and a transform, and the constants that identify the plugin.
  */
-using BepInEx;
-using BepInEx.Configuration;
-using Mirror;
-using System.Runtime.ExceptionServices;
-using System.Security;
 using UnityEngine;
 
 namespace SRHM // Speedrun Routing Helper Mod

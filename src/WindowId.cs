@@ -2,8 +2,6 @@
  * Holds the fixed integer IDs that the mod's windows are registered under. Each window needs its
  * own ID so Unity's GUI keeps their state apart.
  */
-using UnityEngine;
-
 namespace SRHM
 {
     /// <summary>

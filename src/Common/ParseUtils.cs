@@ -2,7 +2,6 @@
  * Parses typed numbers in the invariant culture after turning every comma into a dot, so "1,5" and
  * "1.5" both read as 1.5 whatever the system locale is.
  */
-using System;
 using System.Globalization;
 using UnityEngine;
 

@@ -6,11 +6,9 @@
  * DrawKeypadWindow only reads those stored flags and strings on every GUI pass, so it keeps
  * showing whatever the last scan left until the next scan runs.
  */
-using System;
 using System.Collections.Generic;
 using System.Reflection;
 using UnityEngine;
-using Object = UnityEngine.Object;
 
 namespace SRHM.Modules
 {

@@ -6,7 +6,6 @@
  * OnMainUIClosing and OnMainUIOpening hide the window while the main UI is closed and restore its
  * earlier visibility when it reopens.
  */
-using Mirror;
 using System;
 using System.Reflection;
 using UnityEngine;

@@ -6,7 +6,6 @@
  * the window follows changes made elsewhere. Every action checks the cached reference first and
  * logs a warning if it is missing.
  */
-using Mirror;
 using SRHM.Common;
 using UnityEngine;
 

@@ -6,7 +6,6 @@
  * coordinates go through ParseUtils, so comma decimals work. OnMainUIClosing and OnMainUIOpening
  * hide the window along with the main menu and bring it back only if it was open before.
  */
-using Mirror;
 using System.Collections.Generic;
 using SRHM.Common;
 using UnityEngine;

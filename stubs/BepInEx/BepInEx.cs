@@ -48,9 +48,3 @@ namespace BepInEx.Logging
         private void Log(string level, object data) => Console.WriteLine($"[{level,-7}:{SourceName}] {data}");
     }
 }
-
-namespace BepInEx.Configuration
-{
-    /// <summary>Present so that the namespace exists; SRHM keeps no settings file.</summary>
-    public class ConfigFile { }
-}
