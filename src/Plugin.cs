@@ -211,7 +211,7 @@ namespace SRHM
                 // GUILayout.Window returns the rect after dragging and layout; storing it back is
                 // what lets the window move and stay where it was put.
                 windowRect = GUILayout.Window(
-                    0,
+                    WindowId.Main,
                     windowRect,
                     ModWindow,
                     "Speedrun Routing Helper Mod"
@@ -228,7 +228,7 @@ namespace SRHM
                     if (_inventory.DropdownOpen[i])
                     {
                         _inventory.DropdownRects[i] = GUILayout.Window(
-                            1 + i,
+                            WindowId.SlotDropdownBase + i,
                             _inventory.DropdownRects[i],
                             (int id) => { _inventory.DrawDropdownWindow(id, slotIndexCopy); },
                             "Select Item"
@@ -239,7 +239,7 @@ namespace SRHM
                 if (_collisionVisualizer.ColorWindowOpen)
                 {
                     _collisionVisualizer.ColorWindowRect = GUILayout.Window(
-                        6,
+                        WindowId.CollisionColor,
                         _collisionVisualizer.ColorWindowRect,
                         _collisionVisualizer.DrawColorWindow,
                         "Collision Display Settings"
@@ -248,7 +248,7 @@ namespace SRHM
 
                 // Drawn whenever the menu is shown; it has no visibility flag of its own.
                 _cheats.SrhmSettingsWindowRect = GUILayout.Window(
-                    14,
+                    WindowId.SrhmSettings,
                     _cheats.SrhmSettingsWindowRect,
                     _cheats.DrawSrhmSettingsWindow,
                     "SRHM Settings"
@@ -259,36 +259,36 @@ namespace SRHM
             // after the menu is hidden and only their own flags control them.
             if (_keypad.ShowKeypadWindow)
             {
-                _keypad.KeypadWindowRect = GUILayout.Window(7, _keypad.KeypadWindowRect, _keypad.DrawKeypadWindow, "Keypad Codes");
+                _keypad.KeypadWindowRect = GUILayout.Window(WindowId.KeypadCodes, _keypad.KeypadWindowRect, _keypad.DrawKeypadWindow, "Keypad Codes");
             }
             if (_mapLoader.ShowMapLoaderWindow)
             {
-                _mapLoader.MapLoaderWindowRect = GUILayout.Window(8, _mapLoader.MapLoaderWindowRect, _mapLoader.DrawMapLoaderWindow, "Map Loader");
+                _mapLoader.MapLoaderWindowRect = GUILayout.Window(WindowId.MapLoader, _mapLoader.MapLoaderWindowRect, _mapLoader.DrawMapLoaderWindow, "Map Loader");
             }
 
             if (_cheats.ShowCheatsWindow)
             {
-                _cheats.CheatsWindowRect = GUILayout.Window(9, _cheats.CheatsWindowRect, _cheats.DrawCheatsWindow, "Cheats");
+                _cheats.CheatsWindowRect = GUILayout.Window(WindowId.Cheats, _cheats.CheatsWindowRect, _cheats.DrawCheatsWindow, "Cheats");
                 // Nested under ShowCheatsWindow, so hiding the cheats window also hides the entity
                 // dropdown and action windows. The action window also needs a non-null
                 // ActionMenuEntity.
                 if (_cheats.EntityDropdownOpen)
                 {
-                    _cheats.EntityDropdownRect = GUILayout.Window(16, _cheats.EntityDropdownRect, _cheats.DrawEntityDropdownWindow, "Select Entity");
+                    _cheats.EntityDropdownRect = GUILayout.Window(WindowId.EntityDropdown, _cheats.EntityDropdownRect, _cheats.DrawEntityDropdownWindow, "Select Entity");
                 }
                 if (_cheats.ShowEntityActionWindow && _cheats.ActionMenuEntity != null)
                 {
-                    _cheats.EntityActionWindowRect = GUILayout.Window(17, _cheats.EntityActionWindowRect, _cheats.DrawEntityActionWindow, "Entity Actions");
+                    _cheats.EntityActionWindowRect = GUILayout.Window(WindowId.EntityActionMenu, _cheats.EntityActionWindowRect, _cheats.DrawEntityActionWindow, "Entity Actions");
                 }
             }
 
             if (_playerInfo.ShowPlayerInfoWindow)
             {
-                _playerInfo.PlayerInfoWindowRect = GUILayout.Window(10, _playerInfo.PlayerInfoWindowRect, _playerInfo.DrawMainWindow, "Player Info");
+                _playerInfo.PlayerInfoWindowRect = GUILayout.Window(WindowId.PlayerInfo, _playerInfo.PlayerInfoWindowRect, _playerInfo.DrawMainWindow, "Player Info");
             }
             if (_playerInfo.ShowPlayerInfoSettingsWindow)
             {
-                _playerInfo.PlayerInfoSettingsWindowRect = GUILayout.Window(15, _playerInfo.PlayerInfoSettingsWindowRect, _playerInfo.DrawSettingsWindow, "Player Info Settings");
+                _playerInfo.PlayerInfoSettingsWindowRect = GUILayout.Window(WindowId.PlayerInfoSettings, _playerInfo.PlayerInfoSettingsWindowRect, _playerInfo.DrawSettingsWindow, "Player Info Settings");
             }
 
             if (showUI && _snowball.HasSnowball)
@@ -302,7 +302,7 @@ namespace SRHM
                     _snowball.SnowballWindowRect.y = windowRect.yMax + 10;
                 }
                 _snowball.SnowballWindowRect = GUILayout.Window(
-                    11,
+                    WindowId.Snowball,
                     _snowball.SnowballWindowRect,
                     _snowball.DrawSnowballWindow,
                     "Snowball Options"
@@ -311,12 +311,12 @@ namespace SRHM
 
             if (_teleport.ShowTeleportationWindow)
             {
-                _teleport.TeleportationWindowRect = GUILayout.Window(12, _teleport.TeleportationWindowRect, _teleport.DrawWindow, "Teleportation Menu");
+                _teleport.TeleportationWindowRect = GUILayout.Window(WindowId.Teleportation, _teleport.TeleportationWindowRect, _teleport.DrawWindow, "Teleportation Menu");
             }
 
             if (_crosshair.ShowCrosshairSettingsWindow)
             {
-                _crosshair.CrosshairSettingsWindowRect = GUILayout.Window(13, _crosshair.CrosshairSettingsWindowRect, _crosshair.DrawCrosshairSettingsWindow, "Crosshair Settings");
+                _crosshair.CrosshairSettingsWindowRect = GUILayout.Window(WindowId.CrosshairSettings, _crosshair.CrosshairSettingsWindowRect, _crosshair.DrawCrosshairSettingsWindow, "Crosshair Settings");
             }
 
             if (_debugOverlay.DebugModeEnabled)

@@ -45,7 +45,7 @@ namespace SRHM.Modules
             WindowRect.x = (Screen.width - WindowRect.width) / 2f;
             WindowRect.y = Screen.height - WindowRect.height - 20f;
 
-            WindowRect = GUILayout.Window(18, WindowRect, DrawWindowContent, "");
+            WindowRect = GUILayout.Window(WindowId.Notification, WindowRect, DrawWindowContent, "");
         }
         private void DrawWindowContent(int windowID)
         {
