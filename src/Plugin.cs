@@ -29,10 +29,9 @@ namespace SRHM
     }
 
     /// <summary>
-    /// The version string here is repeated in statusText in Awake, so the two must be changed
-    /// together.
+    /// The identity comes from PluginInfo, whose version statusText in Awake also shows.
     /// </summary>
-    [BepInPlugin("mods.jalnodor.srhm", "Speedrun Routing Helper Mod (SRHM)", "1.1.1")]
+    [BepInPlugin(PluginInfo.PLUGIN_GUID, PluginInfo.PLUGIN_NAME, PluginInfo.PLUGIN_VERSION)]
     public class Plugin: BaseUnityPlugin
     {
         /// <summary>
@@ -74,8 +73,8 @@ namespace SRHM
         void Awake()
         {
             Log = this.Logger;
-            Log.LogInfo("Plugin Speedrun Routing Helper Mod (SRHM) is loaded!");
-            statusText = "SRHM 1.1.1 by BELRENIX CLASSIC";
+            Log.LogInfo($"Plugin {PluginInfo.PLUGIN_NAME} is loaded!");
+            statusText = $"SRHM {PluginInfo.PLUGIN_VERSION} by BELRENIX CLASSIC";
 
             _cheats = new Modules.CheatsModule();
             _teleport = new Modules.TeleportModule();
